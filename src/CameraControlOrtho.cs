@@ -290,7 +290,7 @@ public class CameraControlOrtho : MonoBehaviour
 	void addZoom(float zoom)
 	{
 		float oldZoom = mainCamera.orthographicSize;
-		float newZoom = (float) System.Math.Round (oldZoom + zoom, 1);
+		float newZoom = (float) System.Math.Round (oldZoom + zoom, 2);
 		if (!setZoom(newZoom)) {
 			mainCamera.orthographicSize = oldZoom;
 			return;

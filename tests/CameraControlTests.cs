@@ -45,6 +45,7 @@ public class CameraControlTests
 
 	[Theory]
 	[InlineData("ortho", "touch 690 460 990 460", "0.56 0.28 3.00")]
+	[InlineData("ortho", "touch 738 460 942 460", "0.02 0.01 3.96")]
 	[InlineData("perspective", "touch 760 460 920 460", "-0.32 -0.16 100.00")]
 	public void Pinch_zooms_about_the_fingers_centre(string kind, string pinched, string expected)
 	{
