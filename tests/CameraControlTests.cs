@@ -21,7 +21,7 @@ public class CameraControlTests
 		return Enumerable.Repeat("", count).ToArray();
 	}
 
-	// Jobs, on both scripts
+	// What the scripts do, on both
 
 	[Theory]
 	[InlineData("ortho", "-0.22 0.00 4.00")]
@@ -115,7 +115,7 @@ public class CameraControlTests
 		Assert.Equal(after, output[29]);
 	}
 
-	// The rules the jobs rest on
+	// The rules beneath it
 
 	[Theory]
 	[InlineData("ortho")]
